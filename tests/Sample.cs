@@ -64,8 +64,8 @@ namespace UpdateData.Tests
             Answering(Control<Button>(button).PerformClick);
         }
 
-        // A WinForms timer ticks inside the modal loop of each box: it notes the box's text and
-        // answers the confirmation with Answer, any other box with OK.
+        // A WinForms timer ticks inside the modal loop of each box: it notes the box's text (Mono
+        // keeps it in msgbox_text) and answers the confirmation with Answer, any other box with OK.
         private void Answering(Action action)
         {
             using (Timer timer = new Timer { Interval = 50 })
