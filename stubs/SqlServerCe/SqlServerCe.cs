@@ -100,13 +100,7 @@ namespace System.Data.SqlServerCe
 
         internal void Execute(string sql)
         {
-            SqlCeException.Run(() =>
-            {
-                using (SqliteCommand command = new SqliteCommand(sql, Sqlite))
-                {
-                    return command.ExecuteNonQuery();
-                }
-            });
+            new SqlCeCommand(sql, this).ExecuteNonQuery();
         }
     }
 
