@@ -259,7 +259,7 @@ namespace UpdateData
                     filename = @FILENAME, uppdate = @UPPDATE
                     Where id = @QID";
 
-                    SqlCeCommand cmd = new SqlCeCommand(strQry, cnn); //SQLコマンド作成
+                    SqlCeCommand cmd = new SqlCeCommand(strQry, cnn, tran); //SQLコマンド作成
 
                     List<SqlCeParameter> paramaterList = new List<SqlCeParameter>(); //
                     paramaterList.Add(new SqlCeParameter("@QID", inId2));
@@ -291,7 +291,7 @@ namespace UpdateData
                     string strQry2 = @"DELETE FROM property_values  
                     Where question_id = @QID2";
 
-                    SqlCeCommand cmd2 = new SqlCeCommand(strQry2, cnn); 
+                    SqlCeCommand cmd2 = new SqlCeCommand(strQry2, cnn, tran); 
                     List<SqlCeParameter> paramaterList2 = new List<SqlCeParameter>(); 
                     paramaterList2.Add(new SqlCeParameter("@QID2", inId2));
                     foreach (SqlCeParameter param in paramaterList2){cmd2.Parameters.Add(param);}//クエリに値を渡す　更新
@@ -313,7 +313,7 @@ namespace UpdateData
                             //Insertクエリの挿入
                             string strQry3 = @"INSERT INTO property_values (question_id, type_id, value, created, modified) 
                             VALUES (@QID, @TYPEID, @VALUE, @CREATED, @MODIFIED)";
-                            SqlCeCommand cmd3 = new SqlCeCommand(strQry3, cnn); //SQLコマンド作成
+                            SqlCeCommand cmd3 = new SqlCeCommand(strQry3, cnn, tran); //SQLコマンド作成
                             List<SqlCeParameter> paramaterList3 = new List<SqlCeParameter>(); //
                             paramaterList3.Add(new SqlCeParameter("@QID", inId2));
                             paramaterList3.Add(new SqlCeParameter("@TYPEID", dr2["type_id"].ToString()));
@@ -392,7 +392,7 @@ namespace UpdateData
                     #endregion
 
                     // Commit comes last, so a failure in the file step can still roll back the
-                    // database writes for this row.
+                    // writes enlisted above; the grid step's writes commit on their own.
                     tran.Commit();//トランザクションをコミット
                 }
                 catch (SqlCeException ex) { MessageBox.Show(ex.Message); }
@@ -424,7 +424,7 @@ namespace UpdateData
                     string strQry = @"INSERT INTO questions (id, title, category_code, my_flg, created, modified, filename,uppdate) 
                     VALUES (@ID, @TITLE, @CATEGORY, @MYFLG, @CREATED, @MODIFIED, @FILENAME, @UPPDATE)";
 
-                    SqlCeCommand cmd = new SqlCeCommand(strQry, cnn); //SQLコマンド作成
+                    SqlCeCommand cmd = new SqlCeCommand(strQry, cnn, tran); //SQLコマンド作成
 
                     List<SqlCeParameter> paramaterList = new List<SqlCeParameter>(); //
                     paramaterList.Add(new SqlCeParameter("@ID", inId2));
@@ -459,7 +459,7 @@ namespace UpdateData
                             //Insertクエリの挿入
                             string strQry2 = @"INSERT INTO property_values (question_id, type_id, value, created, modified) 
                             VALUES (@QID, @TYPEID, @VALUE, @CREATED, @MODIFIED)";
-                            SqlCeCommand cmd2 = new SqlCeCommand(strQry2, cnn);
+                            SqlCeCommand cmd2 = new SqlCeCommand(strQry2, cnn, tran);
                             List<SqlCeParameter> paramaterList2 = new List<SqlCeParameter>();
                             paramaterList2.Add(new SqlCeParameter("@QID", inId2));
                             paramaterList2.Add(new SqlCeParameter("@TYPEID", dr2["type_id"].ToString()));
@@ -570,7 +570,7 @@ namespace UpdateData
                             name_col_id = @NAMECOLID, name_ans_id = @NAMEANSID
                         Where id = @ID";
 
-                    SqlCeCommand cmd = new SqlCeCommand(strQry, cnn); //SQLコマンド作成
+                    SqlCeCommand cmd = new SqlCeCommand(strQry, cnn, tran); //SQLコマンド作成
 
                     List<SqlCeParameter> paramaterList = new List<SqlCeParameter>(); //
                     paramaterList.Add(new SqlCeParameter("@ID", inId2));
@@ -601,7 +601,7 @@ namespace UpdateData
                     //既存データの削除
                     string strQry2 = @"DELETE FROM print_list  
                         WHERE print_id = @PID";
-                    SqlCeCommand cmd2 = new SqlCeCommand(strQry2, cnn);
+                    SqlCeCommand cmd2 = new SqlCeCommand(strQry2, cnn, tran);
                     List<SqlCeParameter> paramaterList2 = new List<SqlCeParameter>();
                     paramaterList2.Add(new SqlCeParameter("@PID", inId2));
                     //クエリに値を渡す  
@@ -623,7 +623,7 @@ namespace UpdateData
                             //Insertクエリの挿入
                             string strQry3 = @"INSERT INTO print_list (print_id, sort, question_id, created, modified) 
                             VALUES (@PID, @SORT, @QID, @CREATED, @MODIFIED)";
-                            SqlCeCommand cmd3 = new SqlCeCommand(strQry3, cnn); //SQLコマンド作成
+                            SqlCeCommand cmd3 = new SqlCeCommand(strQry3, cnn, tran); //SQLコマンド作成
                             List<SqlCeParameter> paramaterList3 = new List<SqlCeParameter>(); //
                             paramaterList3.Add(new SqlCeParameter("@PID", inId2));
                             paramaterList3.Add(new SqlCeParameter("@SORT", dr1["sort"]));
@@ -711,7 +711,7 @@ namespace UpdateData
                     #region printsテーブル挿入SQL文
                     string strQry = @"INSERT INTO prints (id, title, directory_code, category_code, template_id, name_id, my_flg, created, modified, filename,name_col_id, name_ans_id) 
                         VALUES (@ID, @TITLE, @DIRECTORY, @CATEGORY, @TEMPLATEID, @NAMEID, @MYFLG, @CREATED, @MODIFIED, @FILENAME, @NAMECOLID, @NAMEANSID)";
-                    SqlCeCommand cmd = new SqlCeCommand(strQry, cnn); //SQLコマンド作成
+                    SqlCeCommand cmd = new SqlCeCommand(strQry, cnn, tran); //SQLコマンド作成
                     List<SqlCeParameter> paramaterList = new List<SqlCeParameter>(); //
                     paramaterList.Add(new SqlCeParameter("@ID", inId2));
                     paramaterList.Add(new SqlCeParameter("@TITLE", row1["title"].ToString()));
@@ -744,7 +744,7 @@ namespace UpdateData
                             //Insertクエリの挿入
                             string strQry2 = @"INSERT INTO print_list (print_id, sort, question_id, created, modified) 
                             VALUES (@PID, @SORT, @QID, @CREATED, @MODIFIED)";
-                            SqlCeCommand cmd2 = new SqlCeCommand(strQry2, cnn); //SQLコマンド作成
+                            SqlCeCommand cmd2 = new SqlCeCommand(strQry2, cnn, tran); //SQLコマンド作成
                             List<SqlCeParameter> paramaterList2 = new List<SqlCeParameter>(); //
                             paramaterList2.Add(new SqlCeParameter("@PID", inId2));
                             paramaterList2.Add(new SqlCeParameter("@SORT", dr1["sort"].ToString()));

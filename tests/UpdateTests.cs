@@ -67,19 +67,23 @@ namespace UpdateData.Tests
         {
             using (Sample sample = new Sample())
             {
-                // The matched question's bundle folder is missing: its file step fails.
+                // The matched question's and the matched print's bundle folders are missing: their
+                // file steps fail. The grid step commits on ClsDB's own connections, so only the
+                // rows that the form writes are compared.
                 Directory.Delete(Path.Combine(Sample.Folder, "Math_問題/1000"), true);
+                Directory.Delete(Path.Combine(Sample.Folder, "Math_プリント/1000"), true);
                 string q = sample.Installed;
-                const string Row = "SELECT * FROM questions WHERE id = 100001; SELECT * FROM property_values WHERE question_id = 100001; SELECT * FROM GridTbl WHERE id = 100001";
-                string before = Sample.Sql(q, Row);
+                const string Row = "SELECT * FROM questions WHERE id = 100001; SELECT * FROM property_values WHERE question_id = 100001";
+                const string Print = "SELECT * FROM prints WHERE id = 10001; SELECT * FROM print_list WHERE print_id = 10001";
+                string before = Sample.Sql(q, Row) + Sample.Sql(Sample.Prints, Print);
                 sample.Open();
 
                 sample.Click("buttonUpdate");
 
-                Assert.Equal(new[] { "更新を開始しますか？", "Wordファイルコピーエラー", Done }, sample.Messages);
-                Assert.Equal(before, Sample.Sql(q, Row));
+                Assert.Equal(new[] { "更新を開始しますか？", "Wordファイルコピーエラー", "Wordファイルコピーエラー", Done }, sample.Messages);
+                Assert.Equal(before, Sample.Sql(q, Row) + Sample.Sql(Sample.Prints, Print));
                 Assert.Equal("1", Sample.Sql(q, "SELECT count(*) FROM GridTbl WHERE id = 100003"));
-                Assert.Equal("10001|二次関数プリント（改）\n10002|データの分析プリント", Sample.Sql(Sample.Prints, "SELECT id, title FROM prints ORDER BY id"));
+                Assert.Equal("10002|データの分析プリント", Sample.Sql(Sample.Prints, "SELECT id, title FROM prints WHERE id = 10002"));
             }
         }
 

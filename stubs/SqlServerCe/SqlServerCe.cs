@@ -1,8 +1,9 @@
 // Stand-in for SQL Server Compact (System.Data.SqlServerCe), which has no build for this platform
 // and no package served here. A .sdf file is a SQLite database, run through Mono.Data.Sqlite.
 // Only the members that UpdateData calls. All connections open on one file share one SQLite
-// connection, and a transaction is a SAVEPOINT on it, so a transaction held by one connection
-// takes in the writes that other connections make on the same file until it ends.
+// connection, and a transaction is a SAVEPOINT on it. As in SQL Server Compact, only the commands
+// enlisted in a transaction belong to it: any other command runs in autocommit mode, so a rollback
+// undoes back to the savepoint and then runs again every write made meanwhile outside it.
 namespace System.Data.SqlServerCe
 {
     using System.Collections.Generic;
@@ -32,17 +33,20 @@ namespace System.Data.SqlServerCe
 
     public sealed class SqlCeConnection : IDisposable
     {
-        private sealed class Shared
+        internal sealed class Shared
         {
             public SqliteConnection Sqlite;
             public int Users;
+            public int OpenTransactions;
+            // The writes made while a transaction is open on the file, in order.
+            public readonly List<SqlCeCommand> Journal = new List<SqlCeCommand>();
         }
 
         private static readonly Dictionary<string, Shared> shared = new Dictionary<string, Shared>();
         private static int savepoints;
         private readonly string path;
         internal readonly List<SqlCeTransaction> Transactions = new List<SqlCeTransaction>();
-        internal SqliteConnection Sqlite;
+        internal Shared File;
 
         public SqlCeConnection(string connectionString)
         {
@@ -56,7 +60,7 @@ namespace System.Data.SqlServerCe
             Shared file;
             if (!shared.TryGetValue(path, out file))
             {
-                if (!File.Exists(path))
+                if (!System.IO.File.Exists(path))
                 {
                     throw new SqlCeException("The database file cannot be found: " + path, null);
                 }
@@ -65,7 +69,7 @@ namespace System.Data.SqlServerCe
                 shared.Add(path, file);
             }
             file.Users++;
-            Sqlite = file.Sqlite;
+            File = file;
         }
 
         public SqlCeTransaction BeginTransaction()
@@ -76,7 +80,7 @@ namespace System.Data.SqlServerCe
         // A transaction still open is rolled back; the SQLite connection closes with its last user.
         public void Close()
         {
-            if (Sqlite == null)
+            if (File == null)
             {
                 return;
             }
@@ -84,13 +88,12 @@ namespace System.Data.SqlServerCe
             {
                 Transactions[Transactions.Count - 1].Rollback();
             }
-            Sqlite = null;
-            Shared file = shared[path];
-            if (--file.Users == 0)
+            if (--File.Users == 0)
             {
                 shared.Remove(path);
-                file.Sqlite.Dispose();
+                File.Sqlite.Dispose();
             }
+            File = null;
         }
 
         public void Dispose()
@@ -100,7 +103,7 @@ namespace System.Data.SqlServerCe
 
         internal void Execute(string sql)
         {
-            new SqlCeCommand(sql, this).ExecuteNonQuery();
+            new SqlCeCommand(sql, this).Run(File.Sqlite);
         }
     }
 
@@ -108,6 +111,7 @@ namespace System.Data.SqlServerCe
     {
         private readonly SqlCeConnection connection;
         private readonly string name;
+        private readonly int start;
 
         internal SqlCeTransaction(SqlCeConnection connection, string name)
         {
@@ -115,6 +119,8 @@ namespace System.Data.SqlServerCe
             this.name = name;
             connection.Execute("SAVEPOINT " + name);
             connection.Transactions.Add(this);
+            connection.File.OpenTransactions++;
+            start = connection.File.Journal.Count;
         }
 
         public void Commit()
@@ -122,15 +128,28 @@ namespace System.Data.SqlServerCe
             End("RELEASE " + name);
         }
 
+        // The writes since the savepoint that are not enlisted here were committed on their own:
+        // they run again once the savepoint is undone.
         public void Rollback()
         {
+            SqlCeConnection.Shared file = connection.File;
+            List<SqlCeCommand> others = file.Journal.GetRange(start, file.Journal.Count - start).FindAll(command => command.Transaction != this);
+            file.Journal.RemoveRange(start, file.Journal.Count - start);
             End("ROLLBACK TO " + name + "; RELEASE " + name);
+            foreach (SqlCeCommand command in others)
+            {
+                command.Write(file);
+            }
         }
 
         private void End(string sql)
         {
             connection.Transactions.Remove(this);
             connection.Execute(sql);
+            if (--connection.File.OpenTransactions == 0)
+            {
+                connection.File.Journal.Clear();
+            }
         }
     }
 
@@ -149,20 +168,42 @@ namespace System.Data.SqlServerCe
     public sealed class SqlCeCommand
     {
         private readonly string commandText;
-        private readonly SqlCeConnection connection;
+        internal readonly SqlCeConnection Connection;
+        internal readonly SqlCeTransaction Transaction;
         public readonly List<SqlCeParameter> Parameters = new List<SqlCeParameter>();
 
         public SqlCeCommand(string commandText, SqlCeConnection connection)
         {
             this.commandText = commandText;
-            this.connection = connection;
+            Connection = connection;
+        }
+
+        public SqlCeCommand(string commandText, SqlCeConnection connection, SqlCeTransaction transaction)
+            : this(commandText, connection)
+        {
+            Transaction = transaction;
         }
 
         public int ExecuteNonQuery()
         {
+            return Write(Connection.File);
+        }
+
+        internal int Write(SqlCeConnection.Shared file)
+        {
+            int count = Run(file.Sqlite);
+            if (file.OpenTransactions > 0)
+            {
+                file.Journal.Add(this);
+            }
+            return count;
+        }
+
+        internal int Run(SqliteConnection sqlite)
+        {
             return SqlCeException.Run(() =>
             {
-                using (SqliteCommand command = Create())
+                using (SqliteCommand command = Create(sqlite))
                 {
                     return command.ExecuteNonQuery();
                 }
@@ -175,7 +216,7 @@ namespace System.Data.SqlServerCe
         {
             object value = SqlCeException.Run(() =>
             {
-                using (SqliteCommand command = Create())
+                using (SqliteCommand command = Create(Connection.File.Sqlite))
                 {
                     return command.ExecuteScalar();
                 }
@@ -187,9 +228,9 @@ namespace System.Data.SqlServerCe
             return value;
         }
 
-        internal SqliteCommand Create()
+        internal SqliteCommand Create(SqliteConnection sqlite)
         {
-            SqliteCommand command = new SqliteCommand(commandText, connection.Sqlite);
+            SqliteCommand command = new SqliteCommand(commandText, sqlite);
             foreach (SqlCeParameter parameter in Parameters)
             {
                 command.Parameters.Add(new SqliteParameter(parameter.Name, parameter.Value));
@@ -211,7 +252,7 @@ namespace System.Data.SqlServerCe
         {
             return SqlCeException.Run(() =>
             {
-                using (SqliteCommand command = SelectCommand.Create())
+                using (SqliteCommand command = SelectCommand.Create(SelectCommand.Connection.File.Sqlite))
                 using (SqliteDataAdapter adapter = new SqliteDataAdapter(command))
                 {
                     return adapter.Fill(dataSet, srcTable);
