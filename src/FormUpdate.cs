@@ -826,7 +826,7 @@ namespace UpdateData
                 try
                 {
                     cnn.Open();
-                    strQry = @"UPDATE print_list SET print_id = @NEWID WHERE print_id = @OLDID";
+                    strQry = @"UPDATE print_list SET question_id = @NEWID WHERE question_id = @OLDID";
                     SqlCeCommand cmd = new SqlCeCommand(strQry, cnn); //SQLコマンド作成
                     List<SqlCeParameter> paramaterList = new List<SqlCeParameter>(); //
                     paramaterList.Add(new SqlCeParameter("@NEWID", strId2));

@@ -34,7 +34,8 @@ namespace UpdateData.Tests
                 Assert.Equal("X1|1\nX2|" + instal, Sample.Sql(q, "SELECT keyid, instal FROM series ORDER BY keyid"));
                 Assert.Equal("10001|二次関数プリント（改）|p10001.doc\n10002|データの分析プリント|p20006.doc",
                     Sample.Sql(Sample.Prints, "SELECT id, title, filename FROM prints ORDER BY id"));
-                Assert.Equal("10001|1\n10001|2\n10002|1", Sample.Sql(Sample.Prints, "SELECT print_id, sort FROM print_list ORDER BY print_id, sort"));
+                // The print lists name the questions by their installed ids.
+                Assert.Equal("10001|1|100001\n10001|2|100003\n10002|1|100003", Sample.Sql(Sample.Prints, "SELECT print_id, sort, question_id FROM print_list ORDER BY print_id, sort"));
                 string math = sample.SysRoot + "/Math/Math_";
                 Assert.Equal(new[] { math + "問題/0000/100001-1.doc", math + "問題/0000/100003-1.doc" }, Files(math + "問題"));
                 Assert.Equal("new 101005-1", File.ReadAllText(math + "問題/0000/100001-1.doc").Trim());
