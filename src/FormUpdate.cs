@@ -498,9 +498,13 @@ namespace UpdateData
                         string PushPath1 = ClsDB.GetPathName(strSakiConfigConn, inCode, "question");
                         string PushPath11 = inId2.Substring(2, 1) + "000";
                         PushPath1 = PushPath1 + "\\" + PushPath11;
-                        foreach (string fileName in System.IO.Directory.GetFiles(PushPath1 + "\\", inId2 + "-*"))
+                        // A new id may fall in a thousand-folder that does not exist yet: nothing to delete then.
+                        if (System.IO.Directory.Exists(PushPath1))
                         {
-                            System.IO.File.Delete(fileName);
+                            foreach (string fileName in System.IO.Directory.GetFiles(PushPath1 + "\\", inId2 + "-*"))
+                            {
+                                System.IO.File.Delete(fileName);
+                            }
                         }
 
                         //新ファイルのコピー
@@ -775,9 +779,13 @@ namespace UpdateData
                         string PushPath1 = ClsDB.GetPathName(strSakiConfigConn, inCode, "print");
                         string PushPath11 = inId2.Substring(2, 1) + "000";
                         PushPath1 = PushPath1 + "\\" + PushPath11;
-                        foreach (string fileName in System.IO.Directory.GetFiles(PushPath1 + "\\", inId2 + "*"))
+                        // A new id may fall in a thousand-folder that does not exist yet: nothing to delete then.
+                        if (System.IO.Directory.Exists(PushPath1))
                         {
-                            System.IO.File.Delete(fileName);
+                            foreach (string fileName in System.IO.Directory.GetFiles(PushPath1 + "\\", inId2 + "*"))
+                            {
+                                System.IO.File.Delete(fileName);
+                            }
                         }
 
                         //新ファイルのコピー

@@ -88,6 +88,30 @@ namespace UpdateData.Tests
             }
         }
 
+        [Fact]
+        public void NewIdInAFolderNotYetMade_IsAddedWithItsFiles()
+        {
+            using (Sample sample = new Sample())
+            {
+                // The next ids, 101001 and 10101, fall in thousand-folders 1000 that the target lacks.
+                Sample.Sql(sample.Installed, "INSERT INTO questions (id, title, filename) VALUES (101000, '他', 'q101000.doc')");
+                Sample.Sql(Sample.Prints, "INSERT INTO prints (id, title, filename) VALUES (10100, '他', 'p10100.doc')");
+                string math = sample.SysRoot + "/Math/Math_";
+                Directory.Delete(math + "問題/1000");
+                Directory.Delete(math + "プリント/1000");
+                sample.Open();
+                sample.Messages.Clear();
+
+                sample.Click("buttonUpdate");
+
+                Assert.Equal(new[] { "更新を開始しますか？", Done }, sample.Messages);
+                Assert.Equal("データの分析", Sample.Sql(sample.Installed, "SELECT title FROM questions WHERE id = 101001"));
+                Assert.Equal("new 102006-1", File.ReadAllText(math + "問題/1000/101001-1.doc").Trim());
+                Assert.Equal("データの分析プリント", Sample.Sql(Sample.Prints, "SELECT title FROM prints WHERE id = 10101"));
+                Assert.Equal("new 10206", File.ReadAllText(math + "プリント/1000/10101.doc").Trim());
+            }
+        }
+
         private static string[] Files(string folder)
         {
             string[] files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
