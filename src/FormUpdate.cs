@@ -876,11 +876,12 @@ namespace UpdateData
             //Infoファイルを読み込む
             strPath = RootPath + "info.txt";
 
+            System.IO.StreamReader sr = null;
             try
             {
                 // The keys are compared as Japanese text, so the file has to be in the system ANSI
                 // code page that Encoding.Default reads.
-                System.IO.StreamReader sr = new System.IO.StreamReader(strPath, System.Text.Encoding.Default);
+                sr = new System.IO.StreamReader(strPath, System.Text.Encoding.Default);
                 while (sr.Peek() >= 0)
                 {
                     strLine = sr.ReadLine();
@@ -981,6 +982,7 @@ namespace UpdateData
             {
                 // Any failure while reading or parsing ends here: a missing file, a short line or
                 // a duplicate 冊子 code. The update button stays disabled.
+                if (sr != null) { sr.Close(); }
                 MessageBox.Show("info.Txtを読み込みできません！");
                 IsAboat = true;
                 buttonUpdate.Enabled = false;
