@@ -149,26 +149,26 @@ namespace UpdateData.MyClass
             string strRet = "0";
             using (SqlCeConnection connection = new SqlCeConnection(strCon))
             {
-                object myData = null;
+                object objValue = null;
                 try
                 {
                     connection.Open();
                     string strSQL = "SELECT installed FROM repositories Where code = @CODE";
-                    SqlCeCommand myAdapter = new SqlCeCommand(strSQL, connection);
+                    SqlCeCommand objCommand = new SqlCeCommand(strSQL, connection);
                     List<SqlCeParameter> list = new List<SqlCeParameter>();
                     list.Add(new SqlCeParameter("@CODE", kyokaID));
                     foreach (SqlCeParameter parameter in list)
                     {
-                        myAdapter.Parameters.Add(parameter);
+                        objCommand.Parameters.Add(parameter);
                     }
-                    myData = myAdapter.ExecuteScalar();
-                    if (myData == null)
+                    objValue = objCommand.ExecuteScalar();
+                    if (objValue == null)
                     {
                         strRet = "0";
                     }
                     else
                     {
-                        strRet = myData.ToString();
+                        strRet = objValue.ToString();
                     }
                 }
                 catch (SqlCeException exception)
@@ -196,26 +196,26 @@ namespace UpdateData.MyClass
             string strRet = "0";
             using (SqlCeConnection connection = new SqlCeConnection(strCon))
             {
-                object myData = null;
+                object objValue = null;
                 try
                 {
                     connection.Open();
                     string strSQL = "SELECT instal FROM series Where keyid = @CODE";
-                    SqlCeCommand myAdapter = new SqlCeCommand(strSQL, connection);
+                    SqlCeCommand objCommand = new SqlCeCommand(strSQL, connection);
                     List<SqlCeParameter> list = new List<SqlCeParameter>();
                     list.Add(new SqlCeParameter("@CODE", keyid));
                     foreach (SqlCeParameter parameter in list)
                     {
-                        myAdapter.Parameters.Add(parameter);
+                        objCommand.Parameters.Add(parameter);
                     }
-                    myData = myAdapter.ExecuteScalar();
-                    if (myData == null)
+                    objValue = objCommand.ExecuteScalar();
+                    if (objValue == null)
                     {
                         strRet = "0";
                     }
                     else
                     {
-                        strRet = myData.ToString();
+                        strRet = objValue.ToString();
                     }
                 }
                 catch (SqlCeException exception)
@@ -1082,9 +1082,9 @@ namespace UpdateData.MyClass
                 {
                     connection.Open();
                     strSQL = "UPDATE series SET instal = 1 Where keyid = @KEYID";
-                    SqlCeCommand myAdapter = new SqlCeCommand(strSQL, connection);
-                    myAdapter.Parameters.Add(new SqlCeParameter("@KEYID", (object)strBunrui ?? DBNull.Value));
-                    myAdapter.ExecuteNonQuery();
+                    SqlCeCommand objCommand = new SqlCeCommand(strSQL, connection);
+                    objCommand.Parameters.Add(new SqlCeParameter("@KEYID", (object)strBunrui ?? DBNull.Value));
+                    objCommand.ExecuteNonQuery();
                 }
                 catch (SqlCeException exception)
                 {
