@@ -355,8 +355,7 @@ namespace UpdateData.MyClass
                     }
                     else
                     {
-                        int num = (int) objValue;
-                        strRet = num.ToString();
+                        strRet = ((int)objValue).ToString();
                     }
                 }
                 catch (SqlCeException exception)
@@ -404,8 +403,7 @@ namespace UpdateData.MyClass
                     }
                     else
                     {
-                        int num = (int) objValue;
-                        strRet = num.ToString();
+                        strRet = ((int)objValue).ToString();
                     }
                 }
                 catch (SqlCeException exception)
@@ -518,8 +516,7 @@ namespace UpdateData.MyClass
             // table is null only if the fill above threw, and that path has already returned. The
             // id filter makes this loop run zero or one times; with zero rows the grid row stays
             // deleted and nothing is inserted.
-            int num2 = table.Rows.Count;
-            for (int i = 0; i < num2; i++)
+            for (int i = 0; i < table.Rows.Count; i++)
             {
                 string strID = table.Rows[i]["id"].ToString();
                 using (SqlCeConnection connection3 = new SqlCeConnection(str))
