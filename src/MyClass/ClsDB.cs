@@ -433,12 +433,12 @@ namespace UpdateData.MyClass
         public static int UppdateGridTbl(string kyokaID, string strQuestionID, int sw, string motoConn, string sakiConn, string strMotoID)
         {
             int iRet = 0;
-            string str = sakiConn;
+            string strConn = sakiConn;
             DataSet myData = new DataSet("Propatys");
             SqlCeDataAdapter myAdapter;
             DataTable table = null;
             DataTable table2 = null;
-            using (SqlCeConnection connection = new SqlCeConnection(str))
+            using (SqlCeConnection connection = new SqlCeConnection(strConn))
             {
                 connection.Open();
                 SqlCeTransaction sqlTran = connection.BeginTransaction();
@@ -459,10 +459,10 @@ namespace UpdateData.MyClass
                     }
                     sqlTran.Commit();
                 }
-                catch (SqlCeException exception2)
+                catch (SqlCeException exception)
                 {
                     sqlTran.Rollback();
-                    MessageBox.Show(exception2.Message);
+                    MessageBox.Show(exception.Message);
                     return -1;
                 }
                 finally
@@ -477,20 +477,20 @@ namespace UpdateData.MyClass
             string strSelectID = null;
             // With sw == 2 the question and its property values come from motoConn under
             // strMotoID, while the grid row is still written under strQuestionID. Any other sw
-            // value reads both from sakiConn under strQuestionID. From here on, str names the
+            // value reads both from sakiConn under strQuestionID. From here on, strConn names the
             // source database, not the destination.
             if (sw == 2)
             {
                 strSQLQ = "SELECT * FROM questions WHERE id = @ID";
                 strSelectID = strMotoID;
-                str = motoConn;
+                strConn = motoConn;
             }
             else
             {
                 strSQLQ = "SELECT * FROM questions WHERE id = @ID";
                 strSelectID = strQuestionID;
             }
-            using (SqlCeConnection connection2 = new SqlCeConnection(str))
+            using (SqlCeConnection connection2 = new SqlCeConnection(strConn))
             {
                 try
                 {
@@ -500,9 +500,9 @@ namespace UpdateData.MyClass
                     myAdapter.Fill(myData, "Question");
                     table = myData.Tables["Question"];
                 }
-                catch (SqlCeException exception3)
+                catch (SqlCeException exception)
                 {
-                    MessageBox.Show(exception3.Message);
+                    MessageBox.Show(exception.Message);
                     return -1;
                 }
                 finally
@@ -519,7 +519,7 @@ namespace UpdateData.MyClass
             for (int i = 0; i < table.Rows.Count; i++)
             {
                 string strID = table.Rows[i]["id"].ToString();
-                using (SqlCeConnection connection3 = new SqlCeConnection(str))
+                using (SqlCeConnection connection3 = new SqlCeConnection(strConn))
                 {
                     connection3.Open();
                     // This transaction belongs to the source connection, which only reads. The
@@ -536,21 +536,21 @@ namespace UpdateData.MyClass
                         table2 = myData2.Tables["Propertyv"];
                         string strSQL = "INSERT INTO GridTbl (id, title, category_code, my_flg, filename, created, modified";
                         int Count = table2.Rows.Count;
-                        string sstr = "";
+                        string komokuMei = "";
                         // Each property becomes a grid column named "K" plus its type_id, for
                         // example type_id 12 gives column K12. A property is skipped when GridTbl
                         // has no such column, so properties with no matching column are dropped
                         // without any message.
                         for (int a = 0; a < Count; a++)
                         {
-                            sstr = "K" + table2.Rows[a]["type_id"].ToString();
+                            komokuMei = "K" + table2.Rows[a]["type_id"].ToString();
                             // Each check opens sakiConn and reads all GridTbl rows below 100000
                             // just to see the column list, and it runs twice per property. On a
                             // failed check it shows a message and returns false, which drops that
                             // column.
-                            if (IsKomokuExistGridtbl(sakiConn, sstr))
+                            if (IsKomokuExistGridtbl(sakiConn, komokuMei))
                             {
-                                strSQL = strSQL + ", " + sstr;
+                                strSQL = strSQL + ", " + komokuMei;
                             }
                         }
                         strSQL = strSQL + ") VALUES (";
@@ -604,9 +604,9 @@ namespace UpdateData.MyClass
                                 }
                                 objCommand.ExecuteNonQuery();
                             }
-                            catch (SqlCeException exception4)
+                            catch (SqlCeException exception)
                             {
-                                MessageBox.Show(exception4.Message);
+                                MessageBox.Show(exception.Message);
                                 return -1;
                             }
                             finally
@@ -631,9 +631,9 @@ namespace UpdateData.MyClass
                                 objCommand2.Parameters.Add(new SqlCeParameter("@ID", (object)strQuestionID ?? DBNull.Value));
                                 objCommand2.ExecuteNonQuery();
                             }
-                            catch (SqlCeException exception5)
+                            catch (SqlCeException exception)
                             {
-                                MessageBox.Show(exception5.Message);
+                                MessageBox.Show(exception.Message);
                                 return -1;
                             }
                             finally
@@ -646,10 +646,10 @@ namespace UpdateData.MyClass
                         }
                         objTran.Commit();
                     }
-                    catch (SqlCeException exception6)
+                    catch (SqlCeException exception)
                     {
                         objTran.Rollback();
-                        MessageBox.Show(exception6.Message);
+                        MessageBox.Show(exception.Message);
                         return -1;
                     }
                     finally
