@@ -1068,7 +1068,7 @@ namespace UpdateData.MyClass
         {
             // Only an empty string returns early. A null key still reaches the update, which then
             // compares keyid with NULL and matches no rows.
-            if ((strBunrui == "") || (strBunrui == ""))
+            if (strBunrui == "")
             {
                 return;
             }
