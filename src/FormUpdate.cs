@@ -1014,10 +1014,10 @@ namespace UpdateData
             #endregion
 
             #region 更新先Configureの情報
-            string cnnString3 = SysRoot + "\\Configure.sdf";
+            string strConfigPath = SysRoot + "\\Configure.sdf";
             // Configure.sdf is checked before any query, so a missing installation ends with a
             // message instead of a connection error.
-            if (!File.Exists(cnnString3)) { MessageBox.Show("啓林館DBがインストールされていません！"); IsAboat = true; buttonUpdate.Enabled = false; return; }
+            if (!File.Exists(strConfigPath)) { MessageBox.Show("啓林館DBがインストールされていません！"); IsAboat = true; buttonUpdate.Enabled = false; return; }
             strSakiConfigConn = @"Data Source=" + SysRoot + @"\Configure.sdf;Password=;Persist Security Info=False";
 
             //教科がインストールされているかチェック
